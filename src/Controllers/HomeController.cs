@@ -1,0 +1,263 @@
+using BelveTro.DTOModels.CommonModel;
+using BelveTro.DTOModels.StatementDTO;
+using BelveTro.Helper;
+using BelveTro.Services.Interfaces;
+using Microsoft.AspNetCore.Mvc;
+
+namespace BelveTro.Controllers
+{
+    public class HomeController : Controller
+    {
+        private readonly IWelnonixService _welnonixService;
+        private readonly IStatementService _statementService;
+
+        // Constructor for dependency injection
+        public HomeController(IWelnonixService welnonixService, IStatementService statementService)
+        {
+            _welnonixService = welnonixService;
+            _statementService = statementService;
+        }
+        
+        // Action to return the main view
+        public IActionResult Index() => View();
+
+        // Action to generate OTP and send it via SMS
+        [HttpPost]
+        public IActionResult GenerateOtpAndSendOtp(string accountNumber, string contactDetails)
+        {
+            var response = new ApiResponse();
+            response.Code = 500;
+
+            var commonHelper = new CommonHelper();
+            var otp = commonHelper.Generatenewotp();
+
+            try
+            {
+                if (string.IsNullOrWhiteSpace(contactDetails) || string.IsNullOrWhiteSpace(accountNumber) || contactDetails.Length != 10)
+                {
+                    response.Message = "Please fill all the details";
+                    return Json(response);
+                }
+
+                var result = _welnonixService.CheckAccount(accountNumber).GetAwaiter().GetResult();
+                if (!result)
+                {
+                    response.Message = "Please enter the correct account Number";
+                    return Json(response);
+                }
+
+                var saveData = _welnonixService.RegisterUserData(accountNumber, contactDetails, otp).GetAwaiter().GetResult();
+                if (saveData.Code != 200)
+                {
+                    response.Message = saveData.Msg;
+                    return Json(response);
+                }
+
+                var message = $"Your registration OTP is {otp}";
+                var smsResult = SMSHelper.SendSMS("YOUR_SMS_SENDER_ID", contactDetails.ToString(), message ?? "NA").GetAwaiter().GetResult();
+                if (smsResult)
+                {
+                    response.Code = 200;
+                    return Json(response);
+                }
+                response.Message = "Issue in sending OTP Please try later";
+                return Json(response);
+            }
+            catch (Exception e)
+            {
+                // Handle exceptions and return error response
+                return Json(response);
+            }
+        }
+
+        // Action to display Terms and Conditions page
+        public IActionResult TermsAndConditions(string AccountNumber, string ContactDetails)
+        {
+            var result = new TermsConditionModel();
+            result.Code = 201;
+
+            try
+            {
+                if (string.IsNullOrWhiteSpace(AccountNumber) || string.IsNullOrWhiteSpace(ContactDetails))
+                {
+                    // Handle case where parameters are missing
+                    return View(result);
+                }
+
+                // Set values for account number and contact details in the result model
+                result.Account = AccountNumber;
+                result.Contact = ContactDetails;
+                result.Code = 200;
+
+                return View(result);
+            }
+            catch (Exception ex)
+            {
+                // Handle exceptions and return error response
+                result.Code = 500;
+                result.Msg = ex.Message;
+                return View(result);
+            }
+        }
+
+        // Action to verify OTP and register user
+        [HttpPost]
+        public IActionResult VerifyAndRegisterUser(string accountNumber, string contactDetails, string otp, string email)
+        {
+            var response = new ResponseModel { Code = 500 }; // Default response with code 500 (error)
+
+            try
+            {
+                if (string.IsNullOrWhiteSpace(accountNumber) || string.IsNullOrWhiteSpace(contactDetails) || string.IsNullOrWhiteSpace(otp))
+                {
+                    response.Msg = "Please fill all the details";
+                    return Json(response);
+                }
+
+                if (!string.IsNullOrEmpty(email))
+                {
+                    bool IsValidEmail = CommonHelper.IsValidEmail(email);
+
+                    if (!IsValidEmail)
+                    {
+                        response.Msg = "Entered email is not valid";
+                        return Json(response);
+                    }
+                }
+
+                response = _welnonixService.VerifyUserData(accountNumber, contactDetails, otp, email).GetAwaiter().GetResult();
+            }
+            catch (Exception e)
+            {
+                // Handle exceptions and return error response
+                return Json(response);
+            }
+
+            return Json(response);
+        }
+
+        // Action to verify Terms & Conditions agreed or not
+        [HttpPost]
+        public IActionResult VerifyTC(string accountNumber, string contactDetails)
+        {
+            var response = new ResponseModel { Code = 500 }; // Default response with code 500 (error)
+
+            try
+            {
+                if (string.IsNullOrWhiteSpace(accountNumber) || string.IsNullOrWhiteSpace(contactDetails))
+                {
+                    response.Msg = "Please fill all the details";
+                    return Json(response);
+                }
+
+                response = _welnonixService.VerifyUserTC(accountNumber, contactDetails).GetAwaiter().GetResult();
+            }
+            catch (Exception e)
+            {
+                // Handle exceptions and return error response
+                return Json(response);
+            }
+
+            return Json(response);
+        }
+
+        // Action to verify if a user exists
+        [HttpPost]
+        public IActionResult VerifyUser(string accountNumber, string contactDetails)
+        {
+            var code = 400; // Code to return if the user doesn't exist or verification fails
+            try
+            {
+                if (string.IsNullOrWhiteSpace(contactDetails) || string.IsNullOrWhiteSpace(accountNumber) || contactDetails.Length != 10)
+                {
+                    return Json(code);
+                }
+
+                var result = _welnonixService.CheckAccount(accountNumber).GetAwaiter().GetResult();
+                if (!result)
+                {
+                    return Json(code);
+                }
+
+                var userDetails = _welnonixService.UserDetailsExists(accountNumber, contactDetails).GetAwaiter().GetResult();
+                if (userDetails)
+                {
+                    return Json(200); // Return code 200 if user exists and verification successful
+                }
+                return Json(code);
+            }
+            catch (Exception e)
+            {
+                // Handle exceptions and return error code
+                return Json(500);
+            }
+        }
+
+        public async Task<IActionResult> Statement(string accountNumber, int billMonth)
+        {
+            // Check the input account number
+            if (string.IsNullOrEmpty(accountNumber) || billMonth <= 0)
+            {
+                return BadRequest("Invalid account number or billing month.");
+            }
+            // Fetch the statement data for the given account number
+            var eAccount = await _statementService.StatementDataAsync(accountNumber, billMonth.ToString());
+            if (eAccount == null)
+            {
+                return NotFound("Account data not found.");
+            }
+
+            await _statementService.InsertUpdateCustomerLogs(accountNumber.ToString(), 0, billMonth.ToString());
+
+            // Return the statement view
+            return View(eAccount);
+        }
+
+        [HttpGet]
+        public async Task<IActionResult> DownloadStatement(string AccountNumber, string BillMonth)
+        {
+            if (string.IsNullOrWhiteSpace(AccountNumber) || string.IsNullOrWhiteSpace(BillMonth))
+            {
+                return BadRequest("Check the AccountNumber and BillMonth");
+            }
+
+            var model = await _statementService.StatementDataAsync(AccountNumber, BillMonth); // Fetching the model with account data
+            var result = model;
+
+            string renderedHtmlString = await Razor.Templating.Core.RazorTemplateEngine.RenderAsync("~/Views/Home/Statement.cshtml", result); // Render the Razor view to an HTML string
+            var htmlSource = renderedHtmlString;
+
+            var pdf = new SelectPdf.HtmlToPdf(); // Creating a PDF from the HTML string using SelectPdf library
+            var doc = pdf.ConvertHtmlString(htmlSource);
+            var pdfBytes = doc.Save();
+            doc.Close();
+
+            await _statementService.InsertUpdateCustomerLogs(AccountNumber.ToString(), 0, BillMonth.ToString());
+
+            return File(pdfBytes, "application/pdf", AccountNumber + ".pdf"); // Return the generated PDF as a file to be downloaded by the user
+        }
+
+        public IActionResult GetStatementPartialView(string accountNumber, string contactDetails)
+        {
+            var model = new StatementPartialViewModel();
+            var Msg = string.Empty;
+
+            TempData["Msg"] = "User doesn't exist";
+
+            if (string.IsNullOrWhiteSpace(contactDetails) || string.IsNullOrWhiteSpace(accountNumber) || contactDetails.Length != 10)
+            {
+                return NoContent();
+            }
+            var userDetails = _statementService.GetUserDetails(accountNumber, contactDetails).GetAwaiter().GetResult();
+            if (!userDetails)
+            {
+                return NoContent();
+            }
+            var billMonth = _statementService.GetBillMonth(accountNumber).GetAwaiter().GetResult();
+            model.AccountNumber = accountNumber;
+            model.ContactDetails = contactDetails;
+            model.BillMonth = billMonth.ToList();
+            return PartialView("_GetStatementPartialView", model);
+        }
+    }
+}
