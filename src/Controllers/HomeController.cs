@@ -1,5 +1,5 @@
-using BelveTro.DTOModels.CommonModel;
-using BelveTro.DTOModels.StatementDTO;
+using static BelveTro.DTOModels.CommonModel;
+using static BelveTro.DTOModels.StatementDTO;
 using BelveTro.Helper;
 using BelveTro.Services.Interfaces;
 using Microsoft.AspNetCore.Mvc;

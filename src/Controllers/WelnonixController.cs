@@ -41,7 +41,7 @@ namespace BelveTro.Controllers
             }
 
 
-            return View();
+            return View(success);
         }
 
         public IActionResult UploadExtrtran999File()

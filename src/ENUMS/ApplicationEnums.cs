@@ -15,7 +15,7 @@ namespace BelveTro.ENUMS
 		/// <summary>
 		/// Tells a log entry whether a statement was viewed or downloaded.
 		/// </summary>
-		public enum SerchLogsType
+		public enum SearchLogType
 		{
 			Download,
 			View

@@ -6,6 +6,11 @@ namespace BelveTro.Helper
 public class SMSHelper
 {
 	/// <summary>
+	/// The gateway's address, set at start from the SmsGateway:Url setting.
+	/// </summary>
+	public static string GatewayUrl { get; set; }
+
+	/// <summary>
 	/// Posts one SMS to the gateway as XML. It returns true only when the HTTP status is 2xx.
 	/// Network errors and exceptions are written to the console and give false.
 	/// </summary>
@@ -15,7 +20,7 @@ public class SMSHelper
         try
         {
 
-            string url = "https://sms-gateway.example/api/sms/http2sms/client";
+            string url = GatewayUrl;
 
 
             // Each value is XML-escaped so characters like & or < in the number or text keep the

@@ -1,7 +1,8 @@
 using BelveTro.DBContext;
 using BelveTro.DBContext.DBModels;
-using BelveTro.DTOModels.CommonModel;
-using BelveTro.DTOModels.StatementDTO;
+using static BelveTro.DTOModels.CommonModel;
+using static BelveTro.DTOModels.StatementDTO;
+using static BelveTro.ENUMS.ApplicationEnums;
 using BelveTro.Services.Interfaces;
 using Microsoft.EntityFrameworkCore;
 using System;

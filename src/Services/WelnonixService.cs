@@ -1,6 +1,7 @@
 using BelveTro.DBContext.DBModels;
 using BelveTro.DBContext;
-using BelveTro.DTOModels.CommonModel;
+using static BelveTro.DTOModels.CommonModel;
+using static BelveTro.ENUMS.ApplicationEnums;
 using BelveTro.Services.Interfaces;
 using Microsoft.EntityFrameworkCore;
 using System.Collections.Generic;

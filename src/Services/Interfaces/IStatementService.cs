@@ -1,4 +1,4 @@
-using BelveTro.DTOModels.StatementDTO;
+using static BelveTro.DTOModels.StatementDTO;
 
 namespace BelveTro.Services.Interfaces
 {

@@ -1,4 +1,4 @@
-using BelveTro.DTOModels.CommonModel;
+using static BelveTro.DTOModels.CommonModel;
 
 namespace BelveTro.Services.Interfaces
 {
