@@ -4,6 +4,8 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
+using System.Net.Http.Json;
+using System.Text.Json;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -42,6 +44,12 @@ namespace BelveTro.Tests
         {
             var form = new MultipartFormDataContent { { new StringContent(text), "file", fileName } };
             return await CreateClient().PostAsync(url, form);
+        }
+
+        public async Task<JsonElement> Post(string url, params (string Key, string Value)[] form)
+        {
+            var response = await CreateClient().PostAsync(url, new FormUrlEncodedContent(form.Select(field => KeyValuePair.Create(field.Key, field.Value))));
+            return await response.Content.ReadFromJsonAsync<JsonElement>();
         }
 
         protected override void Dispose(bool disposing)
