@@ -3,11 +3,9 @@ using BelveTro.Helper;
 using BelveTro.Services;
 using BelveTro.Services.Interfaces;
 using Microsoft.EntityFrameworkCore;
-using Razor.Templating.Core;
 
 var builder = WebApplication.CreateBuilder(args);
 builder.Services.AddControllersWithViews();
-builder.Services.AddRazorTemplating();
 builder.Services.AddDbContext<ApplicationDBContext>(options => options.UseSqlite(builder.Configuration.GetConnectionString("DefaultConnection")));
 builder.Services.AddScoped<IWelnonixService, WelnonixService>();
 builder.Services.AddScoped<IStatementService, StatementService>();

@@ -207,7 +207,7 @@ namespace BelveTro.Controllers
                 return NotFound("Account data not found.");
             }
 
-            await _statementService.InsertUpdateCustomerLogs(accountNumber.ToString(), 0, billMonth.ToString());
+            await _statementService.InsertUpdateCustomerLogs(accountNumber.ToString(), 1, billMonth.ToString());
 
             // Return the statement view
             return View(eAccount);
