@@ -40,6 +40,14 @@ namespace BelveTro.Tests
 
         private string Otp(string cell) => Regex.Match(LastSms(cell), @"\d{4}$").Value;
 
+        private async Task RegisterAndVerify(string account, string cell)
+        {
+            LoadAccount(account);
+            await Register(account, cell);
+            await AcceptTerms(account, cell);
+            await Verify(account, cell, Otp(cell));
+        }
+
         private CustomerDetails User(string account) => _app.Db(db => db.CustomerDetails.Single(x => x.AccountNo == account));
 
         [Fact]
@@ -85,10 +93,7 @@ namespace BelveTro.Tests
         [Fact]
         public async Task VerifiedUserSignsIn()
         {
-            LoadAccount("R400");
-            await Register("R400", "0820000400");
-            await AcceptTerms("R400", "0820000400");
-            await Verify("R400", "0820000400", Otp("0820000400"));
+            await RegisterAndVerify("R400", "0820000400");
 
             var result = await _app.Post("/Home/VerifyUser", ("accountNumber", "R400"), ("contactDetails", "0820000400"));
 
@@ -98,10 +103,7 @@ namespace BelveTro.Tests
         [Fact]
         public async Task RegisterRefusesAnUnknownAccountABadCellNumberAndAVerifiedAccount()
         {
-            LoadAccount("R500");
-            await Register("R500", "0820000500");
-            await AcceptTerms("R500", "0820000500");
-            await Verify("R500", "0820000500", Otp("0820000500"));
+            await RegisterAndVerify("R500", "0820000500");
 
             Assert.Equal("Please enter the correct account Number", (await Register("R599", "0820000599")).GetProperty("message").GetString());
             Assert.Equal("Please fill all the details", (await Register("R500", "082000050")).GetProperty("message").GetString());
