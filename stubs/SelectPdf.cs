@@ -68,18 +68,18 @@ namespace SelectPdf
                 objects.Add($"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 3 0 R >> >> /Contents {5 + 2 * i} 0 R >>");
                 objects.Add($"<< /Length {Latin1(content.ToString()).Length} >>\nstream\n{content}\nendstream");
             }
-            var pdf = new StringBuilder("%PDF-1.4\n");
+            var pdf = new List<byte>(Latin1("%PDF-1.4\n"));
             var offsets = new List<int>();
             for (int i = 0; i < objects.Count; i++)
             {
-                offsets.Add(Latin1(pdf.ToString()).Length);
-                pdf.Append($"{i + 1} 0 obj\n{objects[i]}\nendobj\n");
+                offsets.Add(pdf.Count);
+                pdf.AddRange(Latin1($"{i + 1} 0 obj\n{objects[i]}\nendobj\n"));
             }
-            int xref = Latin1(pdf.ToString()).Length;
-            pdf.Append($"xref\n0 {objects.Count + 1}\n0000000000 65535 f \n");
-            offsets.ForEach(offset => pdf.Append($"{offset:D10} 00000 n \n"));
-            pdf.Append($"trailer\n<< /Size {objects.Count + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
-            return Latin1(pdf.ToString());
+            var trailer = new StringBuilder($"xref\n0 {objects.Count + 1}\n0000000000 65535 f \n");
+            offsets.ForEach(offset => trailer.Append($"{offset:D10} 00000 n \n"));
+            trailer.Append($"trailer\n<< /Size {objects.Count + 1} /Root 1 0 R >>\nstartxref\n{pdf.Count}\n%%EOF\n");
+            pdf.AddRange(Latin1(trailer.ToString()));
+            return pdf.ToArray();
         }
 
         public void Close()
