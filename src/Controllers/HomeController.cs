@@ -193,12 +193,17 @@ namespace BelveTro.Controllers
             }
         }
 
-        public async Task<IActionResult> Statement(string accountNumber, int billMonth)
+        public async Task<IActionResult> Statement(string accountNumber, int billMonth, string contactDetails)
         {
             // Check the input account number
             if (string.IsNullOrEmpty(accountNumber) || billMonth <= 0)
             {
                 return BadRequest("Invalid account number or billing month.");
+            }
+            // Only the verified holder of the account, by its cell number, sees the statement
+            if (!await _statementService.GetUserDetails(accountNumber, contactDetails))
+            {
+                return Unauthorized("No verified user has this account and cell number.");
             }
             // Fetch the statement data for the given account number
             var eAccount = await _statementService.StatementDataAsync(accountNumber, billMonth.ToString());
@@ -214,11 +219,15 @@ namespace BelveTro.Controllers
         }
 
         [HttpGet]
-        public async Task<IActionResult> DownloadStatement(string AccountNumber, string BillMonth)
+        public async Task<IActionResult> DownloadStatement(string AccountNumber, string BillMonth, string ContactDetails)
         {
             if (string.IsNullOrWhiteSpace(AccountNumber) || string.IsNullOrWhiteSpace(BillMonth))
             {
                 return BadRequest("Check the AccountNumber and BillMonth");
+            }
+            if (!await _statementService.GetUserDetails(AccountNumber, ContactDetails))
+            {
+                return Unauthorized("No verified user has this account and cell number.");
             }
 
             var model = await _statementService.StatementDataAsync(AccountNumber, BillMonth); // Fetching the model with account data
@@ -242,8 +251,6 @@ namespace BelveTro.Controllers
             var model = new StatementPartialViewModel();
             var Msg = string.Empty;
 
-            TempData["Msg"] = "User doesn't exist";
-
             if (string.IsNullOrWhiteSpace(contactDetails) || string.IsNullOrWhiteSpace(accountNumber) || contactDetails.Length != 10)
             {
                 return NoContent();
@@ -251,6 +258,7 @@ namespace BelveTro.Controllers
             var userDetails = _statementService.GetUserDetails(accountNumber, contactDetails).GetAwaiter().GetResult();
             if (!userDetails)
             {
+                TempData["Msg"] = "User doesn't exist";
                 return NoContent();
             }
             var billMonth = _statementService.GetBillMonth(accountNumber).GetAwaiter().GetResult();

@@ -29,7 +29,7 @@ namespace BelveTro.Helper
 		public static bool IsValidEmail(string email)
 		{
 			// Regex for validating email address
-			string pattern = "^[\\w-\\.]+@([\\w-]+\\.)+[\\w-]{2,4}$";
+			string pattern = "^[\\w-\\.]+@([\\w-]+\\.)+[\\w-]{2,}$";
 			// Create a new Regex object
 			Regex regex = new Regex(pattern);
 			// Check if the email address matches the pattern

@@ -163,7 +163,7 @@ namespace BelveTro.Services
             }
             catch
             {
-                return IsUpdated;
+                return false;
             }
 
             return IsUpdated;

@@ -131,7 +131,7 @@ namespace BelveTro.Services
                                 HomeTelNo = string.IsNullOrEmpty(items[65].Trim()) ? "NA" : items[65].Trim(),
                                 GenComm = string.IsNullOrEmpty(items[66].Trim()) ? "NA" : items[66].Trim(),
                                 LastReceiptDate = string.IsNullOrEmpty(items[67].Trim()) ? "NA" : items[67].Trim(),
-                                BillMonth = DateTime.Now.Month - 1 + DateTime.Now.Year.ToString(),
+                                BillMonth = DateTime.Now.AddMonths(-1).Month + DateTime.Now.AddMonths(-1).Year.ToString(),
                                 UpdatedDate = DateTime.UtcNow
                             });
                         }
@@ -179,6 +179,7 @@ namespace BelveTro.Services
                 }
                 // Read the file line by line
                 var lines = await File.ReadAllLinesAsync(tempFilePath);
+                File.Delete(tempFilePath);
                 // Skip the header if present
                 var startIndex = lines[0].StartsWith("Unit Number") ? 1 : 0;
                 for (int i = startIndex; i < lines.Length; i++)

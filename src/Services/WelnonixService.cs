@@ -49,6 +49,7 @@ namespace BelveTro.Services
             if (userDetail != null && userDetail.IsVerified == false)
             {
                 userDetail.OTP = otp;
+                userDetail.UpdatedAt = DateTime.UtcNow;
                 int _reslut = await _dbContext.SaveChangesAsync();
                 if (_reslut > 0)
                 {
@@ -216,7 +217,7 @@ namespace BelveTro.Services
             }
             catch
             {
-                return IsUpdated;
+                return false;
             }
 
             return IsUpdated;

@@ -1,5 +1,8 @@
 using BelveTro.DBContext.DBModels;
 using BelveTro.Helper;
+using BelveTro.Services.Interfaces;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
 using System.Net;
 
 namespace BelveTro.Tests
@@ -41,8 +44,8 @@ namespace BelveTro.Tests
             string months = await client.GetStringAsync("/Home/GetStatementPartialView?accountNumber=S100&contactDetails=0830000100");
             var unverified = await client.GetAsync("/Home/GetStatementPartialView?accountNumber=S101&contactDetails=0830000101");
 
-            Assert.Contains("/Home/Statement?accountNumber=S100&amp;billMonth=112026", months);
-            Assert.Contains("/Home/DownloadStatement?AccountNumber=S100&amp;BillMonth=112026", months);
+            Assert.Contains("/Home/Statement?accountNumber=S100&amp;billMonth=112026&amp;contactDetails=0830000100", months);
+            Assert.Contains("/Home/DownloadStatement?AccountNumber=S100&amp;BillMonth=112026&amp;ContactDetails=0830000100", months);
             Assert.Equal(HttpStatusCode.NoContent, unverified.StatusCode);
         }
 
@@ -51,7 +54,7 @@ namespace BelveTro.Tests
         {
             LoadStatement("S200", "0830000200");
 
-            string page = await _app.CreateClient().GetStringAsync("/Home/Statement?accountNumber=S200&billMonth=112026");
+            string page = await _app.CreateClient().GetStringAsync("/Home/Statement?accountNumber=S200&billMonth=112026&contactDetails=0830000200");
 
             Assert.Contains("J SMITH", page);
             Assert.Contains("RATES RESIDENTIAL", page);
@@ -65,7 +68,7 @@ namespace BelveTro.Tests
         {
             LoadStatement("S300", "0830000300");
 
-            string page = await _app.CreateClient().GetStringAsync("/Statement/Statement?accountNumber=S300&billMonth=112026");
+            string page = await _app.CreateClient().GetStringAsync("/Statement/Statement?accountNumber=S300&billMonth=112026&contactDetails=0830000300");
 
             Assert.Contains("RATES RESIDENTIAL", page);
             Assert.Contains("PAYMENTS RECEIVED:REC9", page);
@@ -76,7 +79,7 @@ namespace BelveTro.Tests
         {
             LoadStatement("S400", "0830000400");
 
-            var response = await _app.CreateClient().GetAsync("/Home/DownloadStatement?AccountNumber=S400&BillMonth=112026");
+            var response = await _app.CreateClient().GetAsync("/Home/DownloadStatement?AccountNumber=S400&BillMonth=112026&ContactDetails=0830000400");
 
             Assert.Equal("application/pdf", response.Content.Headers.ContentType.MediaType);
             Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(await response.Content.ReadAsByteArrayAsync()));
@@ -100,11 +103,35 @@ namespace BelveTro.Tests
         {
             LoadStatement("S500", "0830000500");
 
-            string page = await _app.CreateClient().GetStringAsync("/Home/Statement?accountNumber=S500&billMonth=102026");
+            string page = await _app.CreateClient().GetStringAsync("/Home/Statement?accountNumber=S500&billMonth=102026&contactDetails=0830000500");
 
             Assert.Contains("Account statement", page);
             Assert.DoesNotContain("S500", page);
             Assert.DoesNotContain("RATES RESIDENTIAL", page);
+        }
+
+        [Theory]
+        [InlineData("/Home/Statement?accountNumber=S700&billMonth=112026&contactDetails=0830000799")]
+        [InlineData("/Statement/Statement?accountNumber=S700&billMonth=112026")]
+        [InlineData("/Home/DownloadStatement?AccountNumber=S701&BillMonth=112026&ContactDetails=0830000701")]
+        public async Task OnlyTheVerifiedHolderGetsTheStatement(string url)
+        {
+            LoadStatement("S700", "0830000700");
+            LoadStatement("S701", "0830000701", verified: false);
+
+            var response = await _app.CreateClient().GetAsync(url);
+
+            Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
+            Assert.Empty(_app.Db(db => db.CustomerLogs.Where(x => x.AccountNo.StartsWith("S70")).ToList()));
+        }
+
+        [Fact]
+        public async Task ALogThatIsNotSavedIsNotReportedAsSaved()
+        {
+            _app.Db(db => db.Database.ExecuteSqlRaw("CREATE TRIGGER NoLogForS800 BEFORE INSERT ON CustomerLogs WHEN NEW.AccountNo = 'S800' BEGIN SELECT RAISE(ABORT, 'no room'); END"));
+            using var scope = _app.Services.CreateScope();
+
+            Assert.False(await scope.ServiceProvider.GetRequiredService<IStatementService>().InsertUpdateCustomerLogs("S800", 1, "112026"));
         }
 
         [Theory]
