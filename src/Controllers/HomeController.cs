@@ -29,7 +29,7 @@ namespace BelveTro.Controllers
             response.Code = 500;
 
             var commonHelper = new CommonHelper();
-            var otp = commonHelper.Generatenewotp();
+            var otp = commonHelper.GenerateNewOtp();
 
             try
             {
@@ -206,8 +206,8 @@ namespace BelveTro.Controllers
                 return Unauthorized("No verified user has this account and cell number.");
             }
             // Fetch the statement data for the given account number
-            var eAccount = await _statementService.StatementDataAsync(accountNumber, billMonth.ToString());
-            if (eAccount == null)
+            var statement = await _statementService.StatementDataAsync(accountNumber, billMonth.ToString());
+            if (statement == null)
             {
                 return NotFound("Account data not found.");
             }
@@ -215,7 +215,7 @@ namespace BelveTro.Controllers
             await _statementService.InsertUpdateCustomerLogs(accountNumber.ToString(), 1, billMonth.ToString());
 
             // Return the statement view
-            return View(eAccount);
+            return View(statement);
         }
 
         [HttpGet]

@@ -23,14 +23,14 @@ namespace BelveTro.Controllers
                 return Unauthorized("No verified user has this account and cell number.");
             }
             // Fetch the statement data for the given account number
-            var eAccount = _statementService.StatementDataAsync(accountNumber, billMonth.ToString()).GetAwaiter().GetResult();
-            if (eAccount == null)
+            var statement = _statementService.StatementDataAsync(accountNumber, billMonth.ToString()).GetAwaiter().GetResult();
+            if (statement == null)
             {
                 return NotFound("Account data not found.");
             }
 
             // Return the statement view
-            return View(eAccount);
+            return View(statement);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace BelveTro.DTOModels
         }
         public class StatementViewModel
         {
-            public List<BillMonthss> billMonth { get; set; }
+            public List<BillMonthOption> billMonth { get; set; }
             public string AccountNumber { get; set; }
             public string ContactDetails { get; set; }
         }
@@ -26,7 +26,7 @@ namespace BelveTro.DTOModels
         /// One selectable statement month for an account. Month is the display text and billMonth
         /// is the numeric value.
         /// </summary>
-        public class BillMonthss
+        public class BillMonthOption
         {
             public string  AccountNo { get; set; }
             public string Month { get; set; }
@@ -35,7 +35,7 @@ namespace BelveTro.DTOModels
         public class StatementPartialViewModel
         {
             /// <summary>
-            /// The month values as doubles, matching BillMonthss.billMonth.
+            /// The month values as doubles, matching BillMonthOption.billMonth.
             /// </summary>
             public List<double> BillMonth { get; set; }
             public string AccountNumber { get; set; }

@@ -11,7 +11,7 @@ namespace BelveTro.Helper
 		/// Builds a four-digit one-time code, each digit drawn from RandomNumberGenerator, so there
 		/// are 10,000 possible codes. It returns a string so leading zeros survive, e.g. "0427".
 		/// </summary>
-		public string Generatenewotp()
+		public string GenerateNewOtp()
 		{
 			string value = string.Empty;
 			string varChar = string.Empty;

@@ -16,7 +16,7 @@ public class SMSHelper
 	/// </summary>
 	public static async Task<bool> SendSMS(string aNumber, string bNumber, string message)
 	{
-		bool IsMailSent = false;
+		bool isSmsSent = false;
         try
         {
 
@@ -25,7 +25,7 @@ public class SMSHelper
 
             // Each value is XML-escaped so characters like & or < in the number or text keep the
             // request well-formed.
-            string argnuments = $@"
+            string requestXml = $@"
 				<usareq NODE=""YOUR_NODE"" USERNAME=""YOUR_USERNAME"" PASSWORD=""YOUR_PASSWORD"" TRANSFORM=""SUBMIT_SM"">
 					<command>
 						<submit_sm>
@@ -42,7 +42,7 @@ public class SMSHelper
             // A new HttpClient is created and disposed for every message.
             using (var client = new HttpClient())
             {
-                var content = new StringContent(argnuments, System.Text.Encoding.UTF8, "application/xml");
+                var content = new StringContent(requestXml, System.Text.Encoding.UTF8, "application/xml");
 
 
                 var response = await client.PostAsync(url, content);
@@ -51,7 +51,7 @@ public class SMSHelper
                 if (response.IsSuccessStatusCode)
                 {
                     Console.WriteLine("SMS sent successfully.");
-					IsMailSent = true;
+					isSmsSent = true;
                 }
                 else
                 {
@@ -62,9 +62,9 @@ public class SMSHelper
         catch (Exception ex)
         {
             Console.WriteLine("An error occurred: " + ex.Message);
-			return IsMailSent;
+			return isSmsSent;
         }
-		return IsMailSent;
+		return isSmsSent;
     }
 }
 }

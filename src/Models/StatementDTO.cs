@@ -18,7 +18,7 @@ public class StatementDTO
         public string BillMonth { get; set; } = string.Empty;
         public string DueDate { get; set; } = string.Empty;
         public string StatementDate { get; set; } = string.Empty;
-        public CustomersEasyPay EasyPayNumer { get; set; } = new CustomersEasyPay();
+        public CustomersEasyPay EasyPayNumber { get; set; } = new CustomersEasyPay();
         public decimal TotalAmount { get; set; }
         public decimal CurrentAmount { get; set; }
         /// <summary>

@@ -43,8 +43,8 @@ namespace BelveTro.Services
                 string lastFourChars = BillMonth.Substring(BillMonth.Length - 4, 4);
                 string firstTwo = BillMonth.Length == 5 ? "0" + BillMonth.Substring(0, 1) : BillMonth.Substring(0, 2);
 
-                Bdp92001s? check = await _dbContext.Bdp92001s.Where(x => x.AccountNo == AccountNumber && x.BillMonth == BillMonth).FirstOrDefaultAsync();
-                if (check == null)
+                Bdp92001s? balance = await _dbContext.Bdp92001s.Where(x => x.AccountNo == AccountNumber && x.BillMonth == BillMonth).FirstOrDefaultAsync();
+                if (balance == null)
                 {
                     //if you reach here, that mean some or all data is missing.
                     return statement;
@@ -53,7 +53,7 @@ namespace BelveTro.Services
                 List<Extrtran999> extrtran999s = await _dbContext.Extrtran999s.Where(x => x.AccountNumber == AccountNumber && x.BillMonth == BillMonth && x.YYYYMM == lastFourChars + firstTwo).OrderBy(x => x.TransactionDate).ToListAsync();
 
                 statement.extrtran999 = extrtran999s;
-                statement.bdp92001s = check;
+                statement.bdp92001s = balance;
                 return statement;
             }
             catch (Exception)

@@ -23,9 +23,9 @@ namespace BelveTro.Services
             bool IsValid = false;
             try
             {
-                Bdp92001s checkbp = await _dbContext.Bdp92001s.Where(x => x.AccountNo == accountNumber.ToString()).FirstOrDefaultAsync();
-                List<Extrtran999> check = await _dbContext.Extrtran999s.Where(x => x.AccountNumber == accountNumber.ToString()).ToListAsync();
-                if (check.Count > 0 && checkbp != null)
+                Bdp92001s balance = await _dbContext.Bdp92001s.Where(x => x.AccountNo == accountNumber.ToString()).FirstOrDefaultAsync();
+                List<Extrtran999> transactions = await _dbContext.Extrtran999s.Where(x => x.AccountNumber == accountNumber.ToString()).ToListAsync();
+                if (transactions.Count > 0 && balance != null)
                 {
                     IsValid = true;
                     return true;
@@ -50,8 +50,8 @@ namespace BelveTro.Services
             {
                 userDetail.OTP = otp;
                 userDetail.UpdatedAt = DateTime.UtcNow;
-                int _reslut = await _dbContext.SaveChangesAsync();
-                if (_reslut > 0)
+                int updated = await _dbContext.SaveChangesAsync();
+                if (updated > 0)
                 {
                     response.Code = 200;
                     response.Msg = "Already register but not verified.";
@@ -111,8 +111,8 @@ namespace BelveTro.Services
                 userData.Email = email;
             }
             _dbContext.CustomerDetails.Update(userData);
-            int _reslut = await _dbContext.SaveChangesAsync();
-            if (_reslut > 0)
+            int result = await _dbContext.SaveChangesAsync();
+            if (result > 0)
             {
                 response.Code = 200;
                 response.Msg = "Successfully Verified";
@@ -141,8 +141,8 @@ namespace BelveTro.Services
             userData.IsTermsCondApproved = true;
             userData.UpdatedAt = DateTime.UtcNow;
             _dbContext.CustomerDetails.Update(userData);
-            int _reslut = await _dbContext.SaveChangesAsync();
-            if (_reslut > 0)
+            int result = await _dbContext.SaveChangesAsync();
+            if (result > 0)
             {
                 response.Code = 200;
                 response.Msg = "Successfully Verified";
