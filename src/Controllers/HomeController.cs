@@ -54,7 +54,7 @@ namespace BelveTro.Controllers
                 }
 
                 var message = $"Your registration OTP is {otp}";
-                var smsResult = SMSHelper.SendSMS("YOUR_SMS_SENDER_ID", contactDetails.ToString(), message ?? "NA").GetAwaiter().GetResult();
+                var smsResult = SMSHelper.SendSMS("YOUR_SMS_SENDER_ID", contactDetails, message).GetAwaiter().GetResult();
                 if (smsResult)
                 {
                     response.Code = 200;
@@ -116,9 +116,7 @@ namespace BelveTro.Controllers
 
                 if (!string.IsNullOrEmpty(email))
                 {
-                    bool IsValidEmail = CommonHelper.IsValidEmail(email);
-
-                    if (!IsValidEmail)
+                    if (!CommonHelper.IsValidEmail(email))
                     {
                         response.Msg = "Entered email is not valid";
                         return Json(response);
@@ -212,7 +210,7 @@ namespace BelveTro.Controllers
                 return NotFound("Account data not found.");
             }
 
-            await _statementService.InsertUpdateCustomerLogs(accountNumber.ToString(), 1, billMonth.ToString());
+            await _statementService.InsertUpdateCustomerLogs(accountNumber, 1, billMonth.ToString());
 
             // Return the statement view
             return View(statement);
@@ -231,17 +229,15 @@ namespace BelveTro.Controllers
             }
 
             var model = await _statementService.StatementDataAsync(AccountNumber, BillMonth); // Fetching the model with account data
-            var result = model;
 
-            string renderedHtmlString = await Razor.Templating.Core.RazorTemplateEngine.RenderAsync("~/Views/Home/Statement.cshtml", result); // Render the Razor view to an HTML string
-            var htmlSource = renderedHtmlString;
+            string renderedHtmlString = await Razor.Templating.Core.RazorTemplateEngine.RenderAsync("~/Views/Home/Statement.cshtml", model); // Render the Razor view to an HTML string
 
             var pdf = new SelectPdf.HtmlToPdf(); // Creating a PDF from the HTML string using SelectPdf library
-            var doc = pdf.ConvertHtmlString(htmlSource);
+            var doc = pdf.ConvertHtmlString(renderedHtmlString);
             var pdfBytes = doc.Save();
             doc.Close();
 
-            await _statementService.InsertUpdateCustomerLogs(AccountNumber.ToString(), 0, BillMonth.ToString());
+            await _statementService.InsertUpdateCustomerLogs(AccountNumber, 0, BillMonth);
 
             return File(pdfBytes, "application/pdf", AccountNumber + ".pdf"); // Return the generated PDF as a file to be downloaded by the user
         }
@@ -249,7 +245,6 @@ namespace BelveTro.Controllers
         public IActionResult GetStatementPartialView(string accountNumber, string contactDetails)
         {
             var model = new StatementPartialViewModel();
-            var Msg = string.Empty;
 
             if (string.IsNullOrWhiteSpace(contactDetails) || string.IsNullOrWhiteSpace(accountNumber) || contactDetails.Length != 10)
             {

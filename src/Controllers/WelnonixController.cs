@@ -31,8 +31,7 @@ namespace BelveTro.Controllers
             {
                 if (file != null && file.Length > 0)
                 {
-                    bool result = await _uploadService.UploadBDP92001PrintFileAsync(file);
-                    success = result;
+                    success = await _uploadService.UploadBDP92001PrintFileAsync(file);
                 }
 
             }

@@ -14,15 +14,13 @@ namespace BelveTro.Helper
 		public string GenerateNewOtp()
 		{
 			string value = string.Empty;
-			string varChar = string.Empty;
 			// The order of the array does not matter: every index has the same chance of being
 			// picked.
 			string[] array = new string[10] { "1", "2", "3", "4", "5", "6", "7", "8", "9", "0" };
 			for (int i = 0; i < 4; i++)
 			{
 				// The upper bound of GetInt32 is exclusive, so 0..9 covers the whole array.
-				varChar = array[RandomNumberGenerator.GetInt32(0, array.Length)];
-				value += varChar;
+				value += array[RandomNumberGenerator.GetInt32(0, array.Length)];
 			}
 			return value;
 		}
@@ -132,13 +130,13 @@ namespace BelveTro.Helper
 				}
 				else if (description == "NA")
 				{
-					foreach (Description desc in descriptions.ToList())
+					foreach (Description desc in descriptions)
 					{
 						if (transactionType.ToLower().Trim() == desc.Name.ToLower().Trim())
 						{
 							// Payments received get the reference appended, e.g. "PAYMENTS
 							// RECEIVED:12345".
-							if (desc.Name.ToLower().Trim() == "RB".ToLower().Trim())
+							if (desc.Name.ToLower().Trim() == "rb")
 							{
 								finalDescription = desc.DescriptionName + ":" + transactionReference;
 								break;
@@ -150,7 +148,7 @@ namespace BelveTro.Helper
 				}
 				// For any value other than "NA", the description is itself the code. An unknown
 				// code falls through to the empty string.
-				foreach (Description desc in descriptions.ToList())
+				foreach (Description desc in descriptions)
 				{
 					if (description.ToLower().Trim() == desc.Name.ToLower().Trim())
 					{

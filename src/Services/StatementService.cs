@@ -101,7 +101,7 @@ namespace BelveTro.Services
 
                 if (bdps != null && bdps.Any())
                 {
-                    foreach (Bdp92001s bdp in bdps.ToList())
+                    foreach (Bdp92001s bdp in bdps)
                     {
                         billMonths.Add(Convert.ToDouble(bdp.BillMonth));
                     }

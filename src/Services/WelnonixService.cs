@@ -23,8 +23,8 @@ namespace BelveTro.Services
             bool IsValid = false;
             try
             {
-                Bdp92001s balance = await _dbContext.Bdp92001s.Where(x => x.AccountNo == accountNumber.ToString()).FirstOrDefaultAsync();
-                List<Extrtran999> transactions = await _dbContext.Extrtran999s.Where(x => x.AccountNumber == accountNumber.ToString()).ToListAsync();
+                Bdp92001s balance = await _dbContext.Bdp92001s.Where(x => x.AccountNo == accountNumber).FirstOrDefaultAsync();
+                List<Extrtran999> transactions = await _dbContext.Extrtran999s.Where(x => x.AccountNumber == accountNumber).ToListAsync();
                 if (transactions.Count > 0 && balance != null)
                 {
                     IsValid = true;
