@@ -1,5 +1,6 @@
 using static BelveTro.DTOModels.CommonModel;
 using static BelveTro.DTOModels.StatementDTO;
+using static BelveTro.ENUMS.ApplicationEnums;
 using BelveTro.Helper;
 using BelveTro.Services.Interfaces;
 using Microsoft.AspNetCore.Mvc;
@@ -26,7 +27,7 @@ namespace BelveTro.Controllers
         public IActionResult GenerateOtpAndSendOtp(string accountNumber, string contactDetails)
         {
             var response = new ApiResponse();
-            response.Code = 500;
+            response.Code = (int)ResponseEnum.Internal_server_error;
 
             var commonHelper = new CommonHelper();
             var otp = commonHelper.GenerateNewOtp();
@@ -47,7 +48,7 @@ namespace BelveTro.Controllers
                 }
 
                 var saveData = _welnonixService.RegisterUserData(accountNumber, contactDetails, otp).GetAwaiter().GetResult();
-                if (saveData.Code != 200)
+                if (saveData.Code != (int)ResponseEnum.Success)
                 {
                     response.Message = saveData.Msg;
                     return Json(response);
@@ -57,7 +58,7 @@ namespace BelveTro.Controllers
                 var smsResult = SMSHelper.SendSMS("YOUR_SMS_SENDER_ID", contactDetails, message).GetAwaiter().GetResult();
                 if (smsResult)
                 {
-                    response.Code = 200;
+                    response.Code = (int)ResponseEnum.Success;
                     return Json(response);
                 }
                 response.Message = "Issue in sending OTP Please try later";
@@ -74,7 +75,7 @@ namespace BelveTro.Controllers
         public IActionResult TermsAndConditions(string AccountNumber, string ContactDetails)
         {
             var result = new TermsConditionModel();
-            result.Code = 201;
+            result.Code = (int)ResponseEnum.Failed;
 
             try
             {
@@ -87,14 +88,14 @@ namespace BelveTro.Controllers
                 // Set values for account number and contact details in the result model
                 result.Account = AccountNumber;
                 result.Contact = ContactDetails;
-                result.Code = 200;
+                result.Code = (int)ResponseEnum.Success;
 
                 return View(result);
             }
             catch (Exception ex)
             {
                 // Handle exceptions and return error response
-                result.Code = 500;
+                result.Code = (int)ResponseEnum.Internal_server_error;
                 result.Msg = ex.Message;
                 return View(result);
             }
@@ -104,7 +105,7 @@ namespace BelveTro.Controllers
         [HttpPost]
         public IActionResult VerifyAndRegisterUser(string accountNumber, string contactDetails, string otp, string email)
         {
-            var response = new ResponseModel { Code = 500 }; // Default response with code 500 (error)
+            var response = new ResponseModel { Code = (int)ResponseEnum.Internal_server_error }; // Default response with code 500 (error)
 
             try
             {
@@ -138,7 +139,7 @@ namespace BelveTro.Controllers
         [HttpPost]
         public IActionResult VerifyTC(string accountNumber, string contactDetails)
         {
-            var response = new ResponseModel { Code = 500 }; // Default response with code 500 (error)
+            var response = new ResponseModel { Code = (int)ResponseEnum.Internal_server_error }; // Default response with code 500 (error)
 
             try
             {
@@ -180,14 +181,14 @@ namespace BelveTro.Controllers
                 var userDetails = _welnonixService.UserDetailsExists(accountNumber, contactDetails).GetAwaiter().GetResult();
                 if (userDetails)
                 {
-                    return Json(200); // Return code 200 if user exists and verification successful
+                    return Json((int)ResponseEnum.Success); // Return code 200 if user exists and verification successful
                 }
                 return Json(code);
             }
             catch (Exception e)
             {
                 // Handle exceptions and return error code
-                return Json(500);
+                return Json((int)ResponseEnum.Internal_server_error);
             }
         }
 
@@ -210,7 +211,7 @@ namespace BelveTro.Controllers
                 return NotFound("Account data not found.");
             }
 
-            await _statementService.InsertUpdateCustomerLogs(accountNumber, 1, billMonth.ToString());
+            await _statementService.InsertUpdateCustomerLogs(accountNumber, (int)SearchLogType.View, billMonth.ToString());
 
             // Return the statement view
             return View(statement);
@@ -237,7 +238,7 @@ namespace BelveTro.Controllers
             var pdfBytes = doc.Save();
             doc.Close();
 
-            await _statementService.InsertUpdateCustomerLogs(AccountNumber, 0, BillMonth);
+            await _statementService.InsertUpdateCustomerLogs(AccountNumber, (int)SearchLogType.Download, BillMonth);
 
             return File(pdfBytes, "application/pdf", AccountNumber + ".pdf"); // Return the generated PDF as a file to be downloaded by the user
         }

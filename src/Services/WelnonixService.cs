@@ -42,7 +42,7 @@ namespace BelveTro.Services
         public async Task<ResponseModel> RegisterUserData(string accountNumber, string contactDetails, string otp)
         {
             ResponseModel response = new ResponseModel();
-            response.Code = 201;
+            response.Code = (int)ResponseEnum.Failed;
             response.Msg = "User already exist";
 
             CustomerDetails userDetail = await _dbContext.CustomerDetails.Where(x => x.AccountNo == accountNumber && x.PhoneNumber == contactDetails).FirstOrDefaultAsync();
@@ -53,14 +53,14 @@ namespace BelveTro.Services
                 int updated = await _dbContext.SaveChangesAsync();
                 if (updated > 0)
                 {
-                    response.Code = 200;
+                    response.Code = (int)ResponseEnum.Success;
                     response.Msg = "Already register but not verified.";
                     return response;
                 }
             }
             else if (userDetail != null && userDetail.IsVerified == true)
             {
-                response.Code = 201;
+                response.Code = (int)ResponseEnum.Failed;
                 response.Msg = "Already register the account number";
                 return response;
             }
@@ -77,7 +77,7 @@ namespace BelveTro.Services
             int result = await _dbContext.SaveChangesAsync();
             if (result > 0)
             {
-                response.Code = 200;
+                response.Code = (int)ResponseEnum.Success;
                 response.Msg = "Successfully done";
 
                 return response;
@@ -88,7 +88,7 @@ namespace BelveTro.Services
         public async Task<ResponseModel> VerifyUserData(string accountNumber, string contactDetails, string otp,string email)
         {
             ResponseModel response = new ResponseModel();
-            response.Code = 201;
+            response.Code = (int)ResponseEnum.Failed;
             response.Msg = "Something went wrong , Please try again";
             CustomerDetails userData = _dbContext.CustomerDetails.Where(x => x.AccountNo == accountNumber && x.PhoneNumber == contactDetails && x.IsVerified == false).FirstOrDefault();
             if (userData == null)
@@ -114,7 +114,7 @@ namespace BelveTro.Services
             int result = await _dbContext.SaveChangesAsync();
             if (result > 0)
             {
-                response.Code = 200;
+                response.Code = (int)ResponseEnum.Success;
                 response.Msg = "Successfully Verified";
             }
             return response;
@@ -123,7 +123,7 @@ namespace BelveTro.Services
         public async Task<ResponseModel> VerifyUserTC(string accountNumber, string contactDetails)
         {
             ResponseModel response = new ResponseModel();
-            response.Code = 201;
+            response.Code = (int)ResponseEnum.Failed;
             response.Msg = "Something went wrong , Please try again";
             CustomerDetails userData = await _dbContext.CustomerDetails.Where(x => x.AccountNo == accountNumber && x.PhoneNumber == contactDetails).FirstOrDefaultAsync();
             if (userData == null)
@@ -133,7 +133,7 @@ namespace BelveTro.Services
 
             if(userData.IsTermsCondApproved)
             {
-                response.Code = 500;
+                response.Code = (int)ResponseEnum.Internal_server_error;
                 response.Msg = "T&C already verified";
                 return response;
             }
@@ -144,7 +144,7 @@ namespace BelveTro.Services
             int result = await _dbContext.SaveChangesAsync();
             if (result > 0)
             {
-                response.Code = 200;
+                response.Code = (int)ResponseEnum.Success;
                 response.Msg = "Successfully Verified";
             }
             return response;
